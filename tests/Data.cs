@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Linq;
+using UglyToad.PdfPig;
+
+namespace PDFHelper.Tests {
+	static class Data {
+		public const string Password = "secret";
+
+		public static string Path(string name) {
+			return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+		}
+
+		// A new empty folder, its path ending with a separator.
+		public static string Folder() {
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir + "/";
+		}
+
+		// The text of each page, read back with PdfPig.
+		public static string[] PageTexts(string pdf, string password = "") {
+			using (PdfDocument doc = PdfDocument.Open(pdf, new ParsingOptions { Password = password })) {
+				return doc.GetPages().Select(page => page.Text).ToArray();
+			}
+		}
+
+		public static byte[] Head(string file, int count) {
+			return File.ReadAllBytes(file).Take(count).ToArray();
+		}
+	}
+}
