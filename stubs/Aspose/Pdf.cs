@@ -470,25 +470,20 @@ namespace Aspose.Pdf.Devices {
 		public bool SkipBlankPages;
 	}
 
-	public class TiffDevice {
-		private readonly Resolution m_resolution;
-
-		public TiffDevice(Resolution resolution, TiffSettings settings) {
-			m_resolution = resolution;
+	// The settings are kept only; libgdiplus writes no multi-page TIFF, so a call takes one page.
+	public class TiffDevice : ImageDevice {
+		public TiffDevice(Resolution resolution, TiffSettings settings) : base(resolution) {
 		}
 
-		// Pages fromPage to toPage, a TIFF frame each.
 		public void Process(Document document, int fromPage, int toPage, Stream output) {
-			Bitmap first = ImageDevice.Render(document.Pages[fromPage], m_resolution);
-			EncoderParameters parameters = new EncoderParameters(1);
-			parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-			first.Save(output, ImageCodecInfo.GetImageEncoders().First(codec => codec.FormatID == ImageFormat.Tiff.Guid), parameters);
-			for (int number = fromPage + 1; number <= toPage; number++) {
-				parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-				first.SaveAdd(ImageDevice.Render(document.Pages[number], m_resolution), parameters);
+			if (toPage != fromPage) {
+				throw new NotSupportedException("one page a TIFF");
 			}
-			parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-			first.SaveAdd(parameters);
+			Process(document.Pages[fromPage], output);
+		}
+
+		internal override void Write(Bitmap bitmap, Stream output) {
+			bitmap.Save(output, ImageFormat.Tiff);
 		}
 	}
 }
