@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -11,12 +10,6 @@ namespace PDFHelper.Tests {
 	public class ConvertTests {
 		const string PageOne = "Sample document, page one.";
 		const string PageTwo = "Second page of the sample.";
-
-		static string ZipText(string file, string entry) {
-			using (ZipArchive zip = ZipFile.OpenRead(file)) {
-				return new StreamReader(zip.GetEntry(entry).Open()).ReadToEnd();
-			}
-		}
 
 		[Fact]
 		public void TiffAPageAt150Dpi() {
@@ -79,7 +72,7 @@ namespace PDFHelper.Tests {
 				Assert.Equal(0, convert.Convert(2, option, "", Data.Path("sample.pdf"), dir + option + ".doc", 0, 0));
 				Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, Data.Head(dir + option + ".doc", 4));
 				// The .doc holds its text as 8-bit characters.
-				foreach (string text in new[] { ZipText(dir + option + ".docx", "word/document.xml"), Encoding.ASCII.GetString(File.ReadAllBytes(dir + option + ".doc")) }) {
+				foreach (string text in new[] { Data.ZipText(dir + option + ".docx", "word/document.xml"), Encoding.ASCII.GetString(File.ReadAllBytes(dir + option + ".doc")) }) {
 					Assert.Contains(PageOne, text);
 					Assert.Contains(PageTwo, text);
 				}
@@ -93,11 +86,8 @@ namespace PDFHelper.Tests {
 			PdfConvert convert = new PdfConvert("t");
 			Assert.Equal(0, convert.Convert(4, 0, "", Data.Path("sample.pdf"), dir + "out.ppt", 0, 0));
 			Assert.Equal(0, convert.Convert(5, 0, "", Data.Path("sample.pdf"), dir + "out.pptx", 0, 0));
-			foreach (string file in new[] { "out.ppt", "out.pptx" }) {
-				using (ZipArchive zip = ZipFile.OpenRead(dir + file)) {
-					Assert.Equal(2, zip.Entries.Count(entry => entry.FullName.StartsWith("ppt/slides/slide") && entry.FullName.EndsWith(".xml")));
-				}
-			}
+			Assert.Equal(2, Data.SlideCount(dir + "out.ppt"));
+			Assert.Equal(2, Data.SlideCount(dir + "out.pptx"));
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using UglyToad.PdfPig;
 
@@ -22,6 +23,18 @@ namespace PDFHelper.Tests {
 		public static string[] PageTexts(string pdf, string password = "") {
 			using (PdfDocument doc = PdfDocument.Open(pdf, new ParsingOptions { Password = password })) {
 				return doc.GetPages().Select(page => page.Text).ToArray();
+			}
+		}
+
+		public static string ZipText(string file, string entry) {
+			using (ZipArchive zip = ZipFile.OpenRead(file)) {
+				return new StreamReader(zip.GetEntry(entry).Open()).ReadToEnd();
+			}
+		}
+
+		public static int SlideCount(string pptx) {
+			using (ZipArchive zip = ZipFile.OpenRead(pptx)) {
+				return zip.Entries.Count(entry => entry.FullName.StartsWith("ppt/slides/slide") && entry.FullName.EndsWith(".xml"));
 			}
 		}
 
