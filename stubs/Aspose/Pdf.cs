@@ -80,9 +80,9 @@ namespace Aspose.Pdf {
 			}
 			double height = MediaBox.URY - MediaBox.LLY;
 			PdfPageBuilder page = builder.AddPage(MediaBox.URX - MediaBox.LLX, height);
+			// Each image is drawn at the top left inside the margin.
+			double left = PageInfo.Margin.Left, top = height - PageInfo.Margin.Top;
 			foreach (Image image in Paragraphs) {
-				// Drawn at the top left inside the margin.
-				double left = PageInfo.Margin.Left, top = height - PageInfo.Margin.Top;
 				PdfRectangle place = new PdfRectangle(left, top - image.FixHeight, left + image.FixWidth, top);
 				MemoryStream bytes = new MemoryStream();
 				image.ImageStream.Position = 0;
@@ -93,7 +93,7 @@ namespace Aspose.Pdf {
 				} else if (data.Length > 1 && data[0] == 0x89 && data[1] == 'P') {
 					page.AddPng(data, place);
 				} else {
-					using (Bitmap bitmap = new Bitmap(bytes)) {
+					using (Bitmap bitmap = new Bitmap(new MemoryStream(data))) {
 						MemoryStream png = new MemoryStream();
 						bitmap.Save(png, ImageFormat.Png);
 						page.AddPng(png.ToArray(), place);
