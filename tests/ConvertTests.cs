@@ -8,9 +8,6 @@ using Xunit;
 
 namespace PDFHelper.Tests {
 	public class ConvertTests {
-		const string PageOne = "Sample document, page one.";
-		const string PageTwo = "Second page of the sample.";
-
 		[Fact]
 		public void TiffAPageAt150Dpi() {
 			string dir = Data.Folder();
@@ -57,8 +54,8 @@ namespace PDFHelper.Tests {
 			string dir = Data.Folder();
 			Assert.Equal(0, new PdfConvert("t").Convert(9, 0, "", Data.Path("sample.pdf"), dir + "out.html", 0, 0));
 			string html = File.ReadAllText(dir + "out.html");
-			Assert.Contains(PageOne, html);
-			Assert.Contains(PageTwo, html);
+			Assert.Contains(Data.PageOne, html);
+			Assert.Contains(Data.PageTwo, html);
 		}
 
 		[Fact]
@@ -73,8 +70,8 @@ namespace PDFHelper.Tests {
 				Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, Data.Head(dir + option + ".doc", 4));
 				// The .doc holds its text as 8-bit characters.
 				foreach (string text in new[] { Data.ZipText(dir + option + ".docx", "word/document.xml"), Encoding.ASCII.GetString(File.ReadAllBytes(dir + option + ".doc")) }) {
-					Assert.Contains(PageOne, text);
-					Assert.Contains(PageTwo, text);
+					Assert.Contains(Data.PageOne, text);
+					Assert.Contains(Data.PageTwo, text);
 				}
 			}
 			Assert.Equal("gTrue", reached);
@@ -99,12 +96,12 @@ namespace PDFHelper.Tests {
 				Assert.Equal(0, convert.Convert(6, option, "", Data.Path("sample.pdf"), dir + option + ".xls", 0, 0));
 				XElement[] sheets = XDocument.Load(dir + option + ".xls").Root.Elements(ss + "Worksheet").ToArray();
 				Assert.Equal(option == 3 ? 1 : 2, sheets.Length);
-				Assert.Equal(PageTwo, sheets.Last().Descendants(ss + "Row").Last().Value);
+				Assert.Equal(Data.PageTwo, sheets.Last().Descendants(ss + "Row").Last().Value);
 				Assert.Equal(0, convert.Convert(7, option, "", Data.Path("sample.pdf"), dir + option + ".xlsx", 0, 0));
 				XSSFWorkbook book = new XSSFWorkbook(dir + option + ".xlsx");
 				Assert.Equal(option == 3 ? 1 : 2, book.NumberOfSheets);
-				Assert.Equal(PageOne, book.GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
-				Assert.Equal(PageTwo, book.GetSheetAt(book.NumberOfSheets - 1).GetRow(option == 3 ? 1 : 0).GetCell(0).StringCellValue);
+				Assert.Equal(Data.PageOne, book.GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
+				Assert.Equal(Data.PageTwo, book.GetSheetAt(book.NumberOfSheets - 1).GetRow(option == 3 ? 1 : 0).GetCell(0).StringCellValue);
 			}
 		}
 	}

@@ -7,6 +7,9 @@ using UglyToad.PdfPig;
 namespace PDFHelper.Tests {
 	static class Data {
 		public const string Password = "secret";
+		// The text of sample.pdf's pages (and locked.pdf's, sample.docx's, sample.doc's).
+		public const string PageOne = "Sample document, page one.";
+		public const string PageTwo = "Second page of the sample.";
 
 		public static string Path(string name) {
 			return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);

@@ -55,8 +55,8 @@ namespace PDFHelper.Tests {
 			Assert.Equal(0, convert.Excel2Pdf(Data.Path("locked.xls"), true, dir + "xls.pdf", Data.Password));
 			Assert.Equal(0, convert.Ppt2Pdf(Data.Path("sample.pptx"), dir + "pptx.pdf", ""));
 			string[][] texts = {
-				new[] { "docx.pdf", "Sample document, page one.", "Second page of the sample." },
-				new[] { "doc.pdf", "Sample document, page one.", "Second page of the sample." },
+				new[] { "docx.pdf", Data.PageOne, Data.PageTwo },
+				new[] { "doc.pdf", Data.PageOne, Data.PageTwo },
 				new[] { "xls.pdf", "Name", "Other sheet" },
 				new[] { "pptx.pdf", "First slide", "Second slide" }
 			};

@@ -9,9 +9,6 @@ using Xunit;
 
 namespace PDFHelper.Tests {
 	public class PdfTests {
-		const string PageOne = "Sample document, page one.";
-		const string PageTwo = "Second page of the sample.";
-
 		[Fact]
 		public void IsPdfEncrypt() {
 			PdfConvert convert = new PdfConvert("t");
@@ -41,15 +38,15 @@ namespace PDFHelper.Tests {
 			PdfConvert convert = new PdfConvert("t");
 			Assert.Equal(0, convert.Convert(10, 0, "", Data.Path("sample.pdf"), dir + "all.txt", 0, 0));
 			string all = File.ReadAllText(dir + "all.txt");
-			Assert.Contains(PageOne, all);
-			Assert.Contains(PageTwo, all);
+			Assert.Contains(Data.PageOne, all);
+			Assert.Contains(Data.PageTwo, all);
 			Assert.Equal(0, convert.Convert(10, 0, Data.Password, Data.Path("locked.pdf"), dir + "two.txt", 2, 2));
-			Assert.DoesNotContain(PageOne, File.ReadAllText(dir + "two.txt"));
-			Assert.Contains(PageTwo, File.ReadAllText(dir + "two.txt"));
+			Assert.DoesNotContain(Data.PageOne, File.ReadAllText(dir + "two.txt"));
+			Assert.Contains(Data.PageTwo, File.ReadAllText(dir + "two.txt"));
 			// A start past the last page means the first, an end past it the last.
 			Assert.Equal(0, convert.Convert(10, 0, "", Data.Path("sample.pdf"), dir + "out.txt", 3, 9));
-			Assert.Contains(PageOne, File.ReadAllText(dir + "out.txt"));
-			Assert.Contains(PageTwo, File.ReadAllText(dir + "out.txt"));
+			Assert.Contains(Data.PageOne, File.ReadAllText(dir + "out.txt"));
+			Assert.Contains(Data.PageTwo, File.ReadAllText(dir + "out.txt"));
 			Assert.Equal(-2, convert.Convert(0, 0, "", Data.Path("sample.pdf"), dir + "none", 0, 0));
 		}
 
@@ -63,7 +60,7 @@ namespace PDFHelper.Tests {
 			convert.AddMergeParam(Data.Path("sample.pdf"), "", 2, 2);
 			convert.AddMergeParam(Data.Path("locked.pdf"), Data.Password, 0, 0);
 			Assert.Equal(0, convert.Merge(dir + "merged.pdf"));
-			Assert.Equal(new[] { PageTwo, PageOne, PageTwo }, Data.PageTexts(dir + "merged.pdf"));
+			Assert.Equal(new[] { Data.PageTwo, Data.PageOne, Data.PageTwo }, Data.PageTexts(dir + "merged.pdf"));
 			Assert.Equal(new[] { "gsample.pdfTrue", "gsample.pdfFalse", "glocked.pdfTrue", "glocked.pdfFalse" }, seen);
 		}
 
@@ -76,9 +73,9 @@ namespace PDFHelper.Tests {
 			Assert.Equal(0, convert.Split(Data.Path("sample.pdf"), "", dir + "out", "1,2", 0, 0));
 			Assert.Equal(2, reached);
 			Assert.Equal(0, convert.Split(Data.Path("locked.pdf"), Data.Password, dir + "out", "1-2", 0, 0));
-			Assert.Equal(new[] { PageOne }, Data.PageTexts(dir + "out/1.pdf"));
-			Assert.Equal(new[] { PageTwo }, Data.PageTexts(dir + "out/2.pdf"));
-			Assert.Equal(new[] { PageOne, PageTwo }, Data.PageTexts(dir + "out/1-2.pdf"));
+			Assert.Equal(new[] { Data.PageOne }, Data.PageTexts(dir + "out/1.pdf"));
+			Assert.Equal(new[] { Data.PageTwo }, Data.PageTexts(dir + "out/2.pdf"));
+			Assert.Equal(new[] { Data.PageOne, Data.PageTwo }, Data.PageTexts(dir + "out/1-2.pdf"));
 		}
 
 		// A bitmap the test draws, saved in the given format.
