@@ -387,8 +387,8 @@ namespace PDFHelper {
 
 					// The retry counter is shared by the instance and decremented before each
 					// attempt, so one instance gets at most 9 attempts over its whole life across
-					// all Convert calls. When it reaches zero the save is skipped entirely and the
-					// method still returns 0.
+					// all Convert calls. When it reaches zero the save is skipped and the method
+					// returns -1.
 					while (--this.m_nRetryCount > 0) {
 						try {
 							doc.Save(outPath, docSaveOption);
@@ -396,6 +396,9 @@ namespace PDFHelper {
 						} catch(System.NullReferenceException e) {
 							Console.WriteLine(m_guid + ":" + e.Message + ",m_nRetryCount=" + m_nRetryCount);
 						}
+					}
+					if (this.m_nRetryCount <= 0) {
+						throw new Exception(m_guid + ":not saved,m_nRetryCount=" + m_nRetryCount);
 					}
 				} else if (format == (int)formats.OUT_PPT || format == (int)formats.OUT_PPTX) {
 					Aspose.Pdf.PptxSaveOptions pptOption = new Aspose.Pdf.PptxSaveOptions {
@@ -409,6 +412,9 @@ namespace PDFHelper {
 						} catch(System.NullReferenceException e) {
 							Console.WriteLine(m_guid + ":" + e.Message + ",m_nRetryCount=" + m_nRetryCount);
 						}
+					}
+					if (this.m_nRetryCount <= 0) {
+						throw new Exception(m_guid + ":not saved,m_nRetryCount=" + m_nRetryCount);
 					}
 				} else if (format == (int)formats.OUT_XLS || format == (int)formats.OUT_XLSX) {
 					Aspose.Pdf.ExcelSaveOptions xlsOption = new Aspose.Pdf.ExcelSaveOptions {
@@ -424,6 +430,9 @@ namespace PDFHelper {
 						} catch(System.NullReferenceException e) {
 							Console.WriteLine(m_guid + ":" + e.Message + ",m_nRetryCount=" + m_nRetryCount);
 						}
+					}
+					if (this.m_nRetryCount <= 0) {
+						throw new Exception(m_guid + ":not saved,m_nRetryCount=" + m_nRetryCount);
 					}
 				} else if (format == (int)formats.OUT_TIF) {
 					// Create Resolution object
@@ -477,6 +486,9 @@ namespace PDFHelper {
 						} catch(System.NullReferenceException e) {
 							Console.WriteLine(m_guid + ":" + e.Message + ",m_nRetryCount=" + m_nRetryCount);
 						}
+					}
+					if (this.m_nRetryCount <= 0) {
+						throw new Exception(m_guid + ":not saved,m_nRetryCount=" + m_nRetryCount);
 					}
 				} else if (format == (int)formats.OUT_PNG || format == (int)formats.OUT_JPG 
 					|| format == (int)formats.OUT_GIF || format == (int)formats.OUT_BMP) {
