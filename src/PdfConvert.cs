@@ -709,9 +709,10 @@ namespace PDFHelper {
 						}
 						Tools.CreateDirIfNotExist(real_outPath);
 						Aspose.Pdf.XImage image = doc.Pages[nLocator].Resources.Images[nIdx];
-						FileStream ss = new FileStream(real_outPath, System.IO.FileMode.Create);
-						image.Save(ss, format);
-						ss.Close();
+						using (FileStream ss = new FileStream(real_outPath, System.IO.FileMode.Create)) {
+							image.Save(ss, format);
+							ss.Close();
+						}
 						nSerialNumber++;
 					}
 					ProgressHandle(m_guid, nLocator, doc.Pages.Count);
@@ -1024,9 +1025,10 @@ namespace PDFHelper {
 		/// <param name="outPath">输出文件路径.</param>
 		/// <returns>返回 "-1-操作异常 0-操作成功".</returns>
 		public int Image2Pdf(string outPath, bool fixSize) {
+			System.IO.FileStream fs = null;
 			try {
 				//创建一个FileStream文件流
-				System.IO.FileStream fs = new System.IO.FileStream(outPath, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
+				fs = new System.IO.FileStream(outPath, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
 				//实例化PDF文档
 				Aspose.Pdf.Document doc = new Aspose.Pdf.Document();
 				foreach(string key in m_lsImages) {
@@ -1040,6 +1042,7 @@ namespace PDFHelper {
 					//将图片加载到一个Byte类型数组中
 					byte[] bImg = new byte[fsImg.Length];
 					fsImg.Read(bImg, 0, int.Parse(fsImg.Length.ToString()));
+					fsImg.Close();
 					//创建并初始化MemoryStream
 					System.IO.MemoryStream ms = new System.IO.MemoryStream(bImg);
 
@@ -1112,6 +1115,7 @@ namespace PDFHelper {
 						// pixWidth/pixHeight; the resized bitmap is re-encoded as PNG so the image
 						// stream matches the scaled pixels.
 						ms = BitmapToMemoryStream(resizedImage);
+						resizedImage.Dispose();
 
 					} else {
 						// 1、设置页面
@@ -1119,6 +1123,7 @@ namespace PDFHelper {
 						page.CropBox = new Aspose.Pdf.Rectangle(0, 0, pixWidth, pixHeight);
 						page.MediaBox = new Aspose.Pdf.Rectangle(0, 0, pixWidth, pixHeight);
 					}
+					image.Dispose();
 
 					// 创建Image并添加到Pargraphs段落集合中
 					Aspose.Pdf.Image jpg = new Aspose.Pdf.Image();
@@ -1146,6 +1151,7 @@ namespace PDFHelper {
 				this.FreePdfMemory(ref doc);
 				return 0;
 			} catch(Exception e) {
+				fs?.Close();
 				Console.WriteLine(e.Message);
 				return -1;
 			}
