@@ -52,13 +52,13 @@ namespace PDFHelper.Tests {
 		[Fact]
 		public void HtmlHoldsEachPage() {
 			string dir = Data.Folder();
-			Assert.Equal(0, new PdfConvert("t").Convert(9, 0, "", Data.Path("sample.pdf"), dir + "out.html", 0, 0));
+			PdfConvert convert = new PdfConvert("t");
+			Assert.Equal(0, convert.Convert(9, 0, "", Data.Path("sample.pdf"), dir + "out.html", 0, 0));
 			string html = File.ReadAllText(dir + "out.html");
 			Assert.Contains(Data.PageOne, html);
 			Assert.Contains(Data.PageTwo, html);
 			// The retry count lasts an instance: its tenth save is skipped and shown as failed.
-			PdfConvert convert = new PdfConvert("t");
-			for (int n = 1; n < 10; n++) {
+			for (int n = 2; n < 10; n++) {
 				Assert.Equal(0, convert.Convert(9, 0, "", Data.Path("sample.pdf"), dir + "out.html", 0, 0));
 			}
 			Assert.Equal(-1, convert.Convert(9, 0, "", Data.Path("sample.pdf"), dir + "late.html", 0, 0));
