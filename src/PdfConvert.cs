@@ -54,8 +54,8 @@ namespace PDFHelper {
 			EASY_LAYOUT,         // pdf转word-易排版
 			SINGLE_SHEET,        // pdf转excel单工作表
 			MULTI_SHEET,         // pdf转excel多工作表
-			RELOLUTION_HIGH,     // 图片提取高画质
-			RELOSUTION_STANDARD, // 图片提取标画质
+			RESOLUTION_HIGH,     // 图片提取高画质
+			RESOLUTION_STANDARD, // 图片提取标画质
 			RESOLUTION_LOW,      // 图片提取低画质
 			COMPRESS_QUALITY,    // pdf压缩画质优先
 			COMPRESS_STANDARD,   // pdf压缩平衡模式
@@ -496,7 +496,7 @@ namespace PDFHelper {
 					// Create Resolution object
 					Aspose.Pdf.Devices.Resolution resolution = new Aspose.Pdf.Devices.Resolution(300);
 					// 对图片进行分辨率处理
-					if (option == (int)options.RELOSUTION_STANDARD) {
+					if (option == (int)options.RESOLUTION_STANDARD) {
 						resolution.X = 150;
 						resolution.Y = 150;
 					} else if (option == (int)options.RESOLUTION_LOW) {
