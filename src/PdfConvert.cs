@@ -751,46 +751,46 @@ namespace PDFHelper {
 				// Open document
 				doc = new Aspose.Pdf.Document(pdfPath, password);
 				Tools.handleRanges(ref doc, range_start, range_end);
-				Aspose.Pdf.Optimization.OptimizationOptions optimizationtions = new Aspose.Pdf.Optimization.OptimizationOptions();
-				optimizationtions.LinkDuplcateStreams = true;
+				Aspose.Pdf.Optimization.OptimizationOptions optimizationOptions = new Aspose.Pdf.Optimization.OptimizationOptions();
+				optimizationOptions.LinkDuplcateStreams = true;
 				if (deepClear) {
 					// 深度清理，会严重影响速度
-					optimizationtions.RemoveUnusedObjects = true;
-					optimizationtions.RemoveUnusedStreams = true;
+					optimizationOptions.RemoveUnusedObjects = true;
+					optimizationOptions.RemoveUnusedStreams = true;
 				} else {
-					optimizationtions.RemoveUnusedObjects = false;
-					optimizationtions.RemoveUnusedStreams = false;
+					optimizationOptions.RemoveUnusedObjects = false;
+					optimizationOptions.RemoveUnusedStreams = false;
 				}
 
 				if (needResize != 0 ) {
-					optimizationtions.ImageCompressionOptions.ResizeImages = true;
-					optimizationtions.ImageCompressionOptions.MaxResolution = 150;
+					optimizationOptions.ImageCompressionOptions.ResizeImages = true;
+					optimizationOptions.ImageCompressionOptions.MaxResolution = 150;
 				} else {
-					optimizationtions.ImageCompressionOptions.ResizeImages = false;
+					optimizationOptions.ImageCompressionOptions.ResizeImages = false;
 				}
-				optimizationtions.ImageCompressionOptions.CompressImages = true;
+				optimizationOptions.ImageCompressionOptions.CompressImages = true;
 				// NOTE： Sometime lose of quality can not be avoided，不可避免地image quality 小于20会使内容丢失
 				// ImageQuality 范围为[20～100]
-				optimizationtions.ImageCompressionOptions.ImageQuality = 60;
+				optimizationOptions.ImageCompressionOptions.ImageQuality = 60;
 				// Quality ends up 85 for quality-first, 50 for size-first and 75 for anything
 				// else; the 60 set above is always overwritten.
 				if (option == (int)options.COMPRESS_QUALITY) {
 					// 画质优先
-					optimizationtions.ImageCompressionOptions.ImageQuality = 85;
+					optimizationOptions.ImageCompressionOptions.ImageQuality = 85;
 				} else if (option == (int)options.COMPRESS_SIZE) {
-					optimizationtions.ImageCompressionOptions.ImageQuality = 50;
+					optimizationOptions.ImageCompressionOptions.ImageQuality = 50;
 				} else {
-					optimizationtions.ImageCompressionOptions.ImageQuality = 75;
+					optimizationOptions.ImageCompressionOptions.ImageQuality = 75;
 				}
 
 				try {
-					doc.OptimizeResources(optimizationtions);
+					doc.OptimizeResources(optimizationOptions);
 				} catch (Exception )
 				{
 					// If optimisation fails with resizing on, it is retried once without resizing;
 					// a second failure goes to the outer catch.
-					optimizationtions.ImageCompressionOptions.ResizeImages = false;
-					doc.OptimizeResources(optimizationtions);
+					optimizationOptions.ImageCompressionOptions.ResizeImages = false;
+					doc.OptimizeResources(optimizationOptions);
 				}
 
 				doc.Save(outPath);
