@@ -367,7 +367,7 @@ namespace PDFHelper {
 				if (format == (int)formats.OUT_DOC || format == (int)formats.OUT_DOCX) {
 					Aspose.Pdf.DocSaveOptions docSaveOption = new Aspose.Pdf.DocSaveOptions {
 						RecognizeBullets = true,
-						RelativeHorizontalProximity =  (float)2.5 // 坐标偏差N像素情况下，文本段落合并
+						RelativeHorizontalProximity = 2.5f // 坐标偏差N像素情况下，文本段落合并
 					};
 					if (format == (int)formats.OUT_DOC) {
 						docSaveOption.Format = Aspose.Pdf.DocSaveOptions.DocFormat.Doc;
@@ -1041,7 +1041,7 @@ namespace PDFHelper {
 					System.IO.FileStream fsImg = new System.IO.FileStream(key, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 					//将图片加载到一个Byte类型数组中
 					byte[] bImg = new byte[fsImg.Length];
-					fsImg.Read(bImg, 0, int.Parse(fsImg.Length.ToString()));
+					fsImg.Read(bImg, 0, bImg.Length);
 					fsImg.Close();
 					//创建并初始化MemoryStream
 					System.IO.MemoryStream ms = new System.IO.MemoryStream(bImg);
